@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Linq;
 using System.Net;
 using System.Net.Security;
@@ -41,7 +42,7 @@ namespace ConnectionChecker
 				report.CheckCancelPending();
 
 				// Ping a wellknown server
-				string googleDns = "8.8.8.8";
+				string googleDns = ConfigurationManager.AppSettings["WellKnownPingAddress"] ?? "8.8.8.8";
 				// The well-known server is not pinged again when it is already one of the
 				// configured DNS servers pinged above.
 				if (localConnection.DnsAddresses.Find(ip => ip.Equals(IPAddress.Parse(googleDns))) == null)

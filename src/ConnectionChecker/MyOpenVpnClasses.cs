@@ -48,6 +48,6 @@ namespace ConnectionChecker
 		Basic,
 		Ntlm,
 		Digest,
-		Auto
+		AutoNTLM
 	}
 }

@@ -2,6 +2,7 @@ using CookComputing.XmlRpc;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using MisaLioXmlRpc;
 using NLog;
 using ConnectionChecker.Properties;
@@ -112,7 +113,7 @@ namespace ConnectionChecker
 			this.serversInAccount = new List<VPNServerInfo>();
 			this.myLocation = default(Location);
 			
-			if (Results.CanConnectASDevice != ConnectionResult.Success)
+			if (Results.CanConnectASDevice != WebExceptionStatus.Success)
 			{
 				report.NewTest();
 				report.Progress(TestState.Warning, "Skipping retrieval of info from MisaLio.");
@@ -244,7 +245,7 @@ namespace ConnectionChecker
 					Server = context.ProxyServer,
 					Username = context.ProxyUser,
 					Password = context.ProxyPassword,
-					AuthMethod = OpenVpnProxyAuthMethod.NotSpecified
+					AuthMethod = OpenVpnProxyAuthMethod.AutoNTLM
 				} );
 				string proxyConfig = vpn.Proxy.GetConfigString();
 				log.Trace("openvpn proxy config: " + proxyConfig);
