@@ -155,7 +155,9 @@ namespace ConnectionChecker
 		{
 			for (var i = 0; i < chain.ChainElements.Count - 1; i++)
 			{
-				if (chain.ChainElements[i].ChainElementStatus.Length > 0)
+				// Mono's chain leaves the status of an element null where it has nothing to report.
+				var status = chain.ChainElements[i].ChainElementStatus;
+				if (status != null && status.Length > 0)
 					return false;
 			}
 			return true;

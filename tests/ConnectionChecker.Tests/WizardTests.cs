@@ -18,8 +18,7 @@ namespace ConnectionChecker.Tests
 
 		public WizardTests()
 		{
-			// Results holds one run's findings: start each test from its initial values.
-			typeof(Results).TypeInitializer.Invoke(null, null);
+			Support.ResetResults();
 			wizard = new FormWizard();
 			wizard.Show();
 		}
