@@ -9,6 +9,7 @@ using System.Net;
 using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
+using System.Runtime.Serialization;
 using System.Xml.Linq;
 
 namespace CookComputing.XmlRpc
@@ -33,12 +34,26 @@ namespace CookComputing.XmlRpc
 		public MappingAction Action { get; private set; }
 	}
 
+	// Serializable: the exception crosses the proxy's remoting boundary.
+	[Serializable]
 	public class XmlRpcFaultException : Exception
 	{
 		public XmlRpcFaultException(int faultCode, string faultString) : base(faultString)
 		{
 			FaultCode = faultCode;
 			FaultString = faultString;
+		}
+
+		protected XmlRpcFaultException(SerializationInfo info, StreamingContext context) : base(info, context)
+		{
+			FaultCode = info.GetInt32("FaultCode");
+			FaultString = Message;
+		}
+
+		public override void GetObjectData(SerializationInfo info, StreamingContext context)
+		{
+			base.GetObjectData(info, context);
+			info.AddValue("FaultCode", FaultCode);
 		}
 		public int FaultCode { get; private set; }
 		public string FaultString { get; private set; }
