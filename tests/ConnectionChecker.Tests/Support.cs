@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
+using System.Net.NetworkInformation;
 
 namespace ConnectionChecker.Tests
 {
@@ -28,6 +30,9 @@ namespace ConnectionChecker.Tests
 				list.Add(IPAddress.Parse(address));
 			return new LocalConnection
 			{
+				InternetNic = NetworkInterface.GetAllNetworkInterfaces().First(),
+				NicType = TestState.Ethernet,
+				NicTypeName = "Ethernet",
 				IPAddress = IPAddress.Parse(ip),
 				SubnetMask = IPAddress.Parse("255.255.255.0"),
 				Gateway = IPAddress.Parse("127.0.0.1"),

@@ -23,7 +23,7 @@ namespace ConnectionChecker.Tests
 			Support.ResetResults();
 		}
 
-		private void Run(WizardContext context, LocalConnection link)
+		public static void Run(WizardContext context, LocalConnection link)
 		{
 			var report = new ReportProgress();
 			new InternetConnectivity { report = report, localConnection = link, context = context }.DoTest();
@@ -31,12 +31,12 @@ namespace ConnectionChecker.Tests
 			Assert.Empty(OpenVpnClients());
 		}
 
-		private static WizardContext Login(string password)
+		public static WizardContext Login(string password)
 		{
 			return new WizardContext { T2MAccount = "acme", T2MUser = "joe", T2MPassword = password };
 		}
 
-		private static string[] OpenVpnClients()
+		public static string[] OpenVpnClients()
 		{
 			return Process.GetProcessesByName("openvpn")
 				.Select(p => File.ReadAllText("/proc/" + p.Id + "/cmdline"))
@@ -70,13 +70,6 @@ namespace ConnectionChecker.Tests
 			Assert.Contains("Failed to connect following servers: 31", log);
 			Assert.Contains("device.vpn31.vpnservice.example (TCP): NameResolution", log);
 			Assert.Contains("device.vpn25.vpnservice.example (UDP): Success", log);
-		}
-
-		[Fact]
-		public void LocalSubnetInTheDefaultServersDeviceRangesIsAConflict()
-		{
-			Run(Login("secret"), Support.LocalLink("192.168.50.10"));
-			Assert.True(Results.Vpn.AccountDefaultServerIPConflict);
 		}
 
 		[Fact]
