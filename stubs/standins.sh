@@ -9,12 +9,15 @@ set -euo pipefail
 stubs=$(cd "$(dirname "$0")" && pwd)
 ns=misalio-cc-$$
 run=$(mktemp -d)
-pids=()
 
 cleanup() {
-	for pid in "${pids[@]}"; do kill "$pid" 2>/dev/null || true; done
-	wait 2>/dev/null || true
+	# Everything still running in the namespace: the stand-ins and what the command left.
 	ip netns pids "$ns" 2>/dev/null | xargs -r kill 2>/dev/null || true
+	for _ in $(seq 50); do
+		[ -z "$(ip netns pids "$ns" 2>/dev/null)" ] && break
+		sleep 0.1
+	done
+	wait 2>/dev/null || true
 	ip netns del "$ns" 2>/dev/null || true
 	rm -rf "/etc/netns/$ns" "$run"
 }
@@ -37,12 +40,12 @@ export XDG_CONFIG_HOME=$run/config
 cert-sync --quiet --user "$stubs/certs/public-ca.crt"
 
 in_ns() { ip netns exec "$ns" "$@"; }
-in_ns python3 "$stubs/services.py" > "$run/services.log" 2>&1 & pids+=($!)
+in_ns python3 "$stubs/services.py" > "$run/services.log" 2>&1 &
 in_ns openvpn --cd "$stubs/certs" --config "$stubs/openvpn-server.conf" --proto udp --dev tun-udp \
-	--server 198.18.0.0 255.255.255.0 > "$run/openvpn-udp.log" 2>&1 & pids+=($!)
+	--server 198.18.0.0 255.255.255.0 > "$run/openvpn-udp.log" 2>&1 &
 in_ns openvpn --cd "$stubs/certs" --config "$stubs/openvpn-server.conf" --proto tcp-server --dev tun-tcp \
-	--server 198.18.1.0 255.255.255.0 > "$run/openvpn-tcp.log" 2>&1 & pids+=($!)
-in_ns tinyproxy -d -c "$stubs/tinyproxy.conf" > "$run/tinyproxy.log" 2>&1 & pids+=($!)
+	--server 198.18.1.0 255.255.255.0 > "$run/openvpn-tcp.log" 2>&1 &
+in_ns tinyproxy -d -c "$stubs/tinyproxy.conf" > "$run/tinyproxy.log" 2>&1 &
 
 for port in 80 443 1194 3128; do
 	for _ in $(seq 50); do
