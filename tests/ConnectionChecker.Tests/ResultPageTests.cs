@@ -89,7 +89,7 @@ namespace ConnectionChecker.Tests
 			Assert.Equal(IPAddress.Loopback, Results.PublicIP);
 			Assert.Equal(3, Results.Vpn.TcpConnections);
 			Assert.Equal(0, Results.Vpn.UdpConnections);
-			Assert.Contains("device.vpn16.vpnservice.example (UDP): StartupError", VpnServersTests.LogText());
+			Assert.Contains("device.vpn16.vpnservice.example (UDP): StartupError", Support.LogText());
 			Assert.False(File.Exists(Path.Combine(OpenVpnInstance.WorkingDirectory, "proxy.txt")));
 			Assert.Contains("UDP connection not allowed.", ShowResults(context, Support.LocalLink()));
 		}

@@ -41,6 +41,15 @@ namespace ConnectionChecker.Tests
 			};
 		}
 
+		/// <summary>
+		/// What the run wrote to the file of the NLog target "lastLog".
+		/// </summary>
+		public static string LogText()
+		{
+			var file = ((NLog.Targets.FileTarget)NLog.LogManager.Configuration.FindTargetByName("lastLog")).FileName.Render(new NLog.LogEventInfo());
+			return File.ReadAllText(file);
+		}
+
 		public static string Certificate(string name)
 		{
 			return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/certs", name);

@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using NLog;
 using Xunit;
 
 namespace ConnectionChecker.Tests
@@ -36,17 +35,11 @@ namespace ConnectionChecker.Tests
 			return new WizardContext { T2MAccount = "acme", T2MUser = "joe", T2MPassword = password };
 		}
 
-		public static string[] OpenVpnClients()
+		private static string[] OpenVpnClients()
 		{
 			return Process.GetProcessesByName("openvpn")
 				.Select(p => File.ReadAllText("/proc/" + p.Id + "/cmdline"))
 				.Where(cmdline => cmdline.Contains(OpenVpnInstance.WorkingDirectory)).ToArray();
-		}
-
-		public static string LogText()
-		{
-			var file = ((NLog.Targets.FileTarget)LogManager.Configuration.FindTargetByName("lastLog")).FileName.Render(new LogEventInfo());
-			return File.ReadAllText(file);
 		}
 
 		[Fact]
@@ -63,7 +56,7 @@ namespace ConnectionChecker.Tests
 			Assert.Equal(16, vpn.AccountDefaultServerId);
 			Assert.True(vpn.CanConnectDefaultServer);
 			Assert.False(vpn.AccountDefaultServerIPConflict);
-			var log = LogText();
+			var log = Support.LogText();
 			Assert.Contains("List of servers : 16, 24, 25, 31", log);
 			Assert.Contains("List of servers in region: 16, 24", log);
 			Assert.Contains("List of servers in account: 16, 25", log);
@@ -79,7 +72,7 @@ namespace ConnectionChecker.Tests
 			Assert.False(Results.ValidMisaLioLogin);
 			Assert.Equal(0, Results.Vpn.ServersInAccount);
 			Assert.Equal(3, Results.Vpn.ConnectedServers);
-			Assert.Contains("Fail - Invalid MisaLio Login.", LogText());
+			Assert.Contains("Fail - Invalid MisaLio Login.", Support.LogText());
 		}
 
 		[Fact]

@@ -1,10 +1,8 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using NLog;
 using Xunit;
 
 namespace ConnectionChecker.Tests
@@ -94,8 +92,7 @@ namespace ConnectionChecker.Tests
 			Assert.Equal("Finish", wizard.NextButton.Text);
 			// Mono has no GetBestInterface: the local step fails (../shared/PLAN.md).
 			Assert.Equal("No active network connection found.", Find<Label>("lblActiveNic").Text);
-			var logFile = ((NLog.Targets.FileTarget)LogManager.Configuration.FindTargetByName("lastLog")).FileName.Render(new LogEventInfo());
-			Assert.Contains("Checking your local network connection...", File.ReadAllText(logFile));
+			Assert.Contains("Checking your local network connection...", Support.LogText());
 		}
 
 		[Theory]
