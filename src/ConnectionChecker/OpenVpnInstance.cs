@@ -104,8 +104,15 @@ namespace ConnectionChecker
 		{
 			lock (resultLock)
 			{
-				if (process != null && !process.HasExited)
-					process.Kill();
+				try
+				{
+					if (process != null && !process.HasExited)
+						process.Kill();
+				}
+				catch (Exception ex) when (ex is InvalidOperationException || ex is Win32Exception)
+				{
+					// It exited after HasExited was read: there is nothing left to stop.
+				}
 			}
 		}
 

@@ -17,6 +17,9 @@ namespace ConnectionChecker.Tests
 			foreach (var field in typeof(Results).GetFields())
 				field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
 			typeof(Results).TypeInitializer.Invoke(null, null);
+			// Configuration files left by an earlier run that was killed before its attempts ended.
+			foreach (var config in Directory.GetFiles(OpenVpnInstance.WorkingDirectory, "*.ovpn"))
+				File.Delete(config);
 		}
 
 		/// <summary>

@@ -28,6 +28,7 @@ namespace ConnectionChecker.Tests
 			new InternetConnectivity { report = report, localConnection = link, context = context }.DoTest();
 			new VpnServers { report = report, localConnection = link, context = context }.DoTest();
 			Assert.Empty(OpenVpnClients());
+			Assert.Empty(OpenVpnConfigs());
 		}
 
 		public static WizardContext Login(string password)
@@ -40,6 +41,15 @@ namespace ConnectionChecker.Tests
 			return Process.GetProcessesByName("openvpn")
 				.Select(p => File.ReadAllText("/proc/" + p.Id + "/cmdline"))
 				.Where(cmdline => cmdline.Contains(OpenVpnInstance.WorkingDirectory)).ToArray();
+		}
+
+		/// <summary>
+		/// The configuration files of the attempts, which OpenVpnInstance.Main removes however
+		/// the attempt ends.
+		/// </summary>
+		private static string[] OpenVpnConfigs()
+		{
+			return Directory.GetFiles(OpenVpnInstance.WorkingDirectory, "*.ovpn");
 		}
 
 		[Fact]
@@ -102,6 +112,7 @@ namespace ConnectionChecker.Tests
 			Assert.Equal(0, Results.Vpn.ConnectedServers);
 			Assert.False(File.Exists(proxyFile));
 			Assert.Empty(OpenVpnClients());
+			Assert.Empty(OpenVpnConfigs());
 		}
 	}
 }
