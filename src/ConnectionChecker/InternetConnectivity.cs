@@ -18,8 +18,8 @@ namespace ConnectionChecker
 
 		public void DoTest()
 		{
-			// The handler is added on every call, so repeated runs register it more than once.
-			ServicePointManager.ServerCertificateValidationCallback +=
+			// The handler replaces the one that an earlier run set, so repeated runs validate once.
+			ServicePointManager.ServerCertificateValidationCallback =
 				new RemoteCertificateValidationCallback(CertificateValidation);
 
 			// Ping tests are skipped behind a proxy, where only the HTTP tests reflect
@@ -170,8 +170,8 @@ namespace ConnectionChecker
 				HttpWebRequest req = WebHelpers.CreateWebRequest("http://www.gstatic.com/generate_204", context);
 
 				req.AllowAutoRedirect = false;
-				HttpWebResponse response = (HttpWebResponse)req.GetResponse();
-				return response.StatusCode;
+				using (HttpWebResponse response = (HttpWebResponse)req.GetResponse())
+					return response.StatusCode;
 			}
 			catch (Exception ex)
 			{

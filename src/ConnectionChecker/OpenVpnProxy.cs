@@ -59,7 +59,7 @@ namespace ConnectionChecker
             }
             else if (authMethod == OpenVpnProxyAuthMethod.None)
             {
-                stb.Append(" " + authMethod.ToString().ToLower());
+                // Nothing follows the port: OpenVPN would read a third word as the credentials file.
             }
             else
             {

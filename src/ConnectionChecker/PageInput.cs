@@ -93,9 +93,10 @@ namespace ConnectionChecker
 
         private void txtProxyTextBox_TextChanged(object sender, System.EventArgs e)
         {
-            // This only ever checks the box and never unchecks it. The password is not trimmed
-            // here, so a single space is enough to check it.
-            if (this.txtProxyServer.Text.Trim() != string.Empty || this.txtProxyUser.Text.Trim() != string.Empty || this.txtProxyPassword.Text != string.Empty) {
+            // This only ever checks the box and never unchecks it. A box being cleared does not
+            // check it, so unticking can clear all three. The password is not trimmed here, so a
+            // single space is enough to check it.
+            if (((TextBox)sender).Text != string.Empty && (this.txtProxyServer.Text.Trim() != string.Empty || this.txtProxyUser.Text.Trim() != string.Empty || this.txtProxyPassword.Text != string.Empty)) {
                 this.cbProxy.Checked = true;
             }
             this.UpdateProxySubFieldsVisibility();
@@ -121,7 +122,7 @@ namespace ConnectionChecker
         private void txtT2MAccountTextBox_TextChanged(object sender, EventArgs e)
         {
             // This follows the same rule as the proxy fields, applied to the MisaLio checkbox.
-            if (this.txtT2MAccount.Text.Trim() != string.Empty || this.txtT2MUsername.Text.Trim() != string.Empty || this.txtT2MPassword.Text != string.Empty) {
+            if (((TextBox)sender).Text != string.Empty && (this.txtT2MAccount.Text.Trim() != string.Empty || this.txtT2MUsername.Text.Trim() != string.Empty || this.txtT2MPassword.Text != string.Empty)) {
                 this.cbT2MAccount.Checked = true;
             }
             this.UpdateT2MAccountSubFieldsVisibility();

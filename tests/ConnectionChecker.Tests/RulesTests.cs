@@ -22,7 +22,7 @@ namespace ConnectionChecker.Tests
 		}
 
 		[Theory]
-		[InlineData("proxy:3128", null, OpenVpnProxyAuthMethod.AutoNTLM, "http-proxy proxy 3128 none")]
+		[InlineData("proxy:3128", null, OpenVpnProxyAuthMethod.AutoNTLM, "http-proxy proxy 3128")]
 		[InlineData("proxy", "bob", OpenVpnProxyAuthMethod.AutoNTLM, "http-proxy proxy 80 proxy.txt basic")]
 		[InlineData("proxy:8080", @"CORP\bob", OpenVpnProxyAuthMethod.AutoNTLM, "http-proxy proxy 8080 proxy.txt ntlm")]
 		[InlineData("proxy:8080", "bob", OpenVpnProxyAuthMethod.Digest, "http-proxy proxy 8080 proxy.txt digest")]
