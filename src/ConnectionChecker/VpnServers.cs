@@ -273,56 +273,55 @@ namespace ConnectionChecker
 			report.Progress(idx, TestState.Neutral, String.Format("{0} VPN servers tested in {1:.00} sec.", serverIds.Count(), elapsed.TotalSeconds));
 
 			// analyze results
-			var list1 = vpn.instances.Where(x => x.Result == OpenVpnOutcome.Success).Select(x => x.ServerId).Distinct();
-			log.Info("Servers connected with success: " + toCommaSeparatedIdsList(list1));
+			var connectedIds = vpn.instances.Where(x => x.Result == OpenVpnOutcome.Success).Select(x => x.ServerId).Distinct();
+			log.Info("Servers connected with success: " + toCommaSeparatedIdsList(connectedIds));
 
 			// Except also drops duplicate IDs from serverIds.
-			var list2 = serverIds.Except(list1);
-			if (list2.Count() != 0)
-				log.Info("Failed to connect following servers: " + toCommaSeparatedIdsList(list2));
+			var failedIds = serverIds.Except(connectedIds);
+			if (failedIds.Count() != 0)
+				log.Info("Failed to connect following servers: " + toCommaSeparatedIdsList(failedIds));
 
-			var list3 = vpn.instances.Where(x => x.Protocol == OpenVpnProtocol.Udp && x.Result == OpenVpnOutcome.Success).Select(x => x.ServerId).Distinct();
-			log.Info("Servers connected with success using UDP: " + toCommaSeparatedIdsList(list3));
+			var udpConnectedIds = vpn.instances.Where(x => x.Protocol == OpenVpnProtocol.Udp && x.Result == OpenVpnOutcome.Success).Select(x => x.ServerId).Distinct();
+			log.Info("Servers connected with success using UDP: " + toCommaSeparatedIdsList(udpConnectedIds));
 
-			var list4 = serverIds.Except(list3);
-			if (list4.Count() != 0)
-				log.Info("Failed to connect following servers using UDP: " + toCommaSeparatedIdsList(list4));
+			var udpFailedIds = serverIds.Except(udpConnectedIds);
+			if (udpFailedIds.Count() != 0)
+				log.Info("Failed to connect following servers using UDP: " + toCommaSeparatedIdsList(udpFailedIds));
 
-			var list5 = vpn.instances.Where(x => x.Protocol == OpenVpnProtocol.Tcp && x.Result == OpenVpnOutcome.Success).Select(x => x.ServerId).Distinct();
-			log.Info("Servers connected with success using TCP: " + toCommaSeparatedIdsList(list5));
+			var tcpConnectedIds = vpn.instances.Where(x => x.Protocol == OpenVpnProtocol.Tcp && x.Result == OpenVpnOutcome.Success).Select(x => x.ServerId).Distinct();
+			log.Info("Servers connected with success using TCP: " + toCommaSeparatedIdsList(tcpConnectedIds));
 
-			var list6 = serverIds.Except(list5);
-			if (list6.Count() != 0)
-				log.Info("Failed to connect following servers using TCP: " + toCommaSeparatedIdsList(list6));
+			var tcpFailedIds = serverIds.Except(tcpConnectedIds);
+			if (tcpFailedIds.Count() != 0)
+				log.Info("Failed to connect following servers using TCP: " + toCommaSeparatedIdsList(tcpFailedIds));
 
 			// create and set VpnResults object
 			VpnResults results = new VpnResults {
 				ServersCount = serverIds.Count(),
-				ConnectedServers = list1.Count(),
-				UdpConnections = list3.Count(),
-				TcpConnections = list5.Count(),
+				ConnectedServers = connectedIds.Count(),
+				UdpConnections = udpConnectedIds.Count(),
+				TcpConnections = tcpConnectedIds.Count(),
 				ServersInRegion = serverIdsInRegion.Count,
-				ConnectedServersInRegion = serverIdsInRegion.Intersect(list1).Count(),
+				ConnectedServersInRegion = serverIdsInRegion.Intersect(connectedIds).Count(),
 				ServersInAccount = serversInAccount.Count(),
 			};
 			// Only the first account server is treated as the default. With no account servers the
 			// ID is 0 and CanConnectDefaultServer stays null rather than false.
-			results.ConnectedServersInAccount = this.serversInAccount.Select(x => x.id).Intersect(list1).Count();
+			results.ConnectedServersInAccount = this.serversInAccount.Select(x => x.id).Intersect(connectedIds).Count();
 			results.AccountDefaultServerId = this.serversInAccount.Count() == 0 ? 0 : this.serversInAccount.First().id;
-			results.CanConnectDefaultServer = this.serversInAccount.Count() == 0 ? (bool?)null : list1.Contains(this.serversInAccount.First().id);
+			results.CanConnectDefaultServer = this.serversInAccount.Count() == 0 ? (bool?)null : connectedIds.Contains(this.serversInAccount.First().id);
 			results.InfoFromASIsValid = this.infoFromASIsValid;
 
-			VpnResults slot = results;
-			Results.Vpn = slot;
+			Results.Vpn = results;
 
 			report.NewTest();
-			report.Progress(TestState.Neutral, String.Format("{0}/{1} UDP connections succeeded.", slot.UdpConnections, slot.ServersCount));
+			report.Progress(TestState.Neutral, String.Format("{0}/{1} UDP connections succeeded.", results.UdpConnections, results.ServersCount));
 			report.NewTest();
-			report.Progress(TestState.Neutral, String.Format("{0}/{1} TCP connections succeeded.", slot.TcpConnections, slot.ServersCount));
+			report.Progress(TestState.Neutral, String.Format("{0}/{1} TCP connections succeeded.", results.TcpConnections, results.ServersCount));
 			report.NewTest();
 			// More than a quarter is needed: 8 of 28 (0.29) passes, while 7 of 28 (exactly 0.25)
 			// does not.
-			if ((double)slot.ConnectedServers / slot.ServersCount > 0.25)
+			if ((double)results.ConnectedServers / results.ServersCount > 0.25)
 			{
 				report.Progress(TestState.Success, "Connection to the MisaLio VPN Servers successful.");
 			}
@@ -330,18 +329,18 @@ namespace ConnectionChecker
 			{
 				// Below the threshold, reaching a server in the region is reported as Fail, while
 				// reaching only servers outside it is reported as Warning.
-				if (slot.ConnectedServersInRegion > 0)
+				if (results.ConnectedServersInRegion > 0)
 				{
 					report.Progress(TestState.Fail, String.Format("Successfully connected to only {0}/{1} VPN servers ({2}/{3} in your region).", 
-						slot.ConnectedServers, slot.ServersCount, slot.ConnectedServersInRegion, slot.ServersInRegion));
+						results.ConnectedServers, results.ServersCount, results.ConnectedServersInRegion, results.ServersInRegion));
 					report.Progress(TestState.Neutral, "This is not enough to guarantee the MisaLio service");
 					if (!context.HasMisaLioLogin)
 						report.Progress(TestState.Neutral, "Run the MisaLio connection checker again by entering your account credentials to test the connectivity to your server specifically.");
 				}
-				else if (slot.ConnectedServers>0)
+				else if (results.ConnectedServers>0)
 				{
 					report.Progress(TestState.Warning, String.Format("Successfully connected to only {0}/{1} VPN servers, but none in your region.", 
-						slot.ConnectedServers, slot.ServersCount));
+						results.ConnectedServers, results.ServersCount));
 					report.Progress(TestState.Neutral, "This is not enough to guarantee the MisaLio service");
 					if (!context.HasMisaLioLogin)
 						report.Progress(TestState.Neutral, "Run the MisaLio connection checker again by entering your account credentials to test the connectivity to your server specifically.");
