@@ -94,7 +94,7 @@ namespace ConnectionChecker
 
 				if (url == "device.api.service.example") // Uses "CA 2035"
 				{
-					byte[] bytes = Convert.FromBase64String((string)ConnectionChecker.Properties.Resources.ResourceManager.GetObject("ca2035"));
+					byte[] bytes = Convert.FromBase64String(Properties.Resources.ca2035);
 					var ca2035 = new X509Certificate2(bytes);
 					var ch = new X509Chain();
 					ch.ChainPolicy.ExtraStore.Add(ca2035);
@@ -121,8 +121,7 @@ namespace ConnectionChecker
 					}
 					else
 					{
-						byte[] bytes = Convert.FromBase64String((string)ConnectionChecker.Properties.Resources.ResourceManager.GetObject("verisign_ca"));
-						var knownCert = bytes;
+						var knownCert = Convert.FromBase64String(Properties.Resources.verisign_ca);
 						var otherCert = chain.ChainElements[certLen - 1].Certificate.GetRawCertData();
 						// The root is compared byte for byte with the bundled CA; an intercepting
 						// proxy presents its own root and fails this check.
@@ -193,12 +192,12 @@ namespace ConnectionChecker
 
 			// Alternative method only if the first one didn't work - maybe less reliable as a public IP server may be offline
 			if (Results.PublicIP == null)
-				DeterminePublicIPUsingAlternateMethod2();
+				DeterminePublicIPUsingIpInfo();
 
 			report.CheckCancelPending();
 
 			if (Results.PublicIP == null)
-				DeterminePublicIPUsingAlternateMethod1();
+				DeterminePublicIPUsingIcanhazip();
 
 			if (Results.PublicIP == null)
 			{
@@ -209,7 +208,7 @@ namespace ConnectionChecker
 			report.Progress(TestState.Success, String.Format("Your public IP address is {0}", Results.PublicIP));
 		}
 
-		private void DeterminePublicIPUsingAlternateMethod2()
+		private void DeterminePublicIPUsingIpInfo()
 		{
 			// Alternative method
 			try
@@ -236,16 +235,16 @@ namespace ConnectionChecker
 			}
 		}
 
-		private void DeterminePublicIPUsingAlternateMethod1()
+		private void DeterminePublicIPUsingIcanhazip()
 		{
 			// Alternative method
 			try
 			{
 				WebClient webClient = WebHelpers.CreateWebClient(context);
-				string url2 = "http://ipv4.icanhazip.com";
-				string text2 = webClient.DownloadString(url2).Trim();
-				Results.PublicIP = IPAddress.Parse(text2);
-				Results.PublicIPMethod = url2;
+				string url = "http://ipv4.icanhazip.com";
+				string text = webClient.DownloadString(url).Trim();
+				Results.PublicIP = IPAddress.Parse(text);
+				Results.PublicIPMethod = url;
 			}
 			catch (FormatException ex)
 			{
@@ -290,7 +289,7 @@ namespace ConnectionChecker
 			try
 			{
 				string text = WebHelpers.CreateWebClient(context).DownloadString("https://device.api.service.example/whatismyip").Trim();
-				Results.PublicIP = System.Net.IPAddress.Parse(text);
+				Results.PublicIP = IPAddress.Parse(text);
 				Results.CanConnectASDevice = WebExceptionStatus.Success;
 				Results.PublicIPMethod = "https://device.api.service.example/whatismyip";
 			}
@@ -312,12 +311,10 @@ namespace ConnectionChecker
 				// The legacy server is reached over TLS 1.0; the finally block sets TLS 1.2
 				// whatever happens, replacing any previous protocol setting.
 				ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls;
-				{
-					string text2 = WebHelpers.CreateWebClient(context).DownloadString("https://as.pro.service.example/whatismyip").Trim();
-					Results.PublicIP = IPAddress.Parse(text2);
-					Results.CanConnectASLegacy = WebExceptionStatus.Success;
-					Results.PublicIPMethod = "https://as.pro.service.example/whatismyip";
-				}
+				string text = WebHelpers.CreateWebClient(context).DownloadString("https://as.pro.service.example/whatismyip").Trim();
+				Results.PublicIP = IPAddress.Parse(text);
+				Results.CanConnectASLegacy = WebExceptionStatus.Success;
+				Results.PublicIPMethod = "https://as.pro.service.example/whatismyip";
 			}
 			catch (FormatException)
 			{
