@@ -18,9 +18,8 @@ namespace ConnectionChecker {
 				// The FileTarget layout is rendered with an empty event to get a path. Forward
 				// slashes become backslashes so the path can be passed to explorer's /select
 				// argument.
-				var cleanedPath = ((NLog.Targets.FileTarget)LogManager.Configuration.FindTargetByName("lastLog"))
+				return ((NLog.Targets.FileTarget)LogManager.Configuration.FindTargetByName("lastLog"))
 					.FileName.Render(new NLog.LogEventInfo()).Replace("/", "\\");
-				return cleanedPath;
 			}
 		}
 
@@ -179,7 +178,7 @@ namespace ConnectionChecker {
 			} else if (vpn.GloballyConnected) {
 				if (!vpn.InfoFromASIsValid) {
 					AddMisaLioResultLine(TestState.Success, string.Format("Successful connection to {0}% VPN servers,", vpn.PercentageServersConnected));
-					AddMisaLioResultLine(TestState.Warning, string.Format("We could not retrieve the necessary info from MisaLio to do more accurate tests.", vpn.PercentageServersConnected));
+					AddMisaLioResultLine(TestState.Warning, "We could not retrieve the necessary info from MisaLio to do more accurate tests.");
 				} else if (vpn.RegionGloballyConnected) {
 					issueFound = true;
 					AddMisaLioResultLine(TestState.Success, "Connection to the MisaLio VPN Servers successful.");
@@ -193,7 +192,7 @@ namespace ConnectionChecker {
 				}
 			} else if (vpn.RegionGloballyConnected) {
 				issueFound = true;
-				AddMisaLioResultLine(TestState.Success, String.Format("Good local coverage.", vpn.ConnectedServersInRegion, vpn.ServersInRegion));
+				AddMisaLioResultLine(TestState.Success, "Good local coverage.");
 				AddMisaLioResultLine(String.Format("However, global coverage is weak (only {0}% servers worldwide).", vpn.PercentageServersConnected));
 				if (context.HasMisaLioLogin) {
 					AddLineReRunWithCredentials();
@@ -233,23 +232,23 @@ namespace ConnectionChecker {
 						if (vpn.ServersInAccount == 0) {
 							AddMisaLioResultLine(TestState.Warning, "Connectivity to AS is required to verify access to your VPN servers.");
 						} else {
-							// checked_ makes sure the neutral default-server line at 234 is added
-							// only if neither earlier default-server line was written.
-							bool checked_ = false;
+							// defaultServerLineAdded makes sure the neutral default-server line below is
+							// added only if neither earlier default-server line was written.
+							bool defaultServerLineAdded = false;
 							if (issueFound
 							    && vpn.CanConnectDefaultServer == false) {
-								checked_ = true;
+								defaultServerLineAdded = true;
 								AddMisaLioResultLine(TestState.Fail, String.Format("Despite good coverage, the default VPN server (vpn{0}) of your account cannot be connected.", vpn.AccountDefaultServerId));
 							}
 							if (Results.Vpn.AccountDefaultServerIPConflict) {
-								checked_ = true;
+								defaultServerLineAdded = true;
 								AddMisaLioResultLine(TestState.Warning, String.Format("The default VPN server (vpn{0}) of your account cannot be connected", vpn.AccountDefaultServerId));
 								AddMisaLioResultLines("because of a conflict with your local IP address.",
 								                     "MisaLio will automatically redirect your Telvaza to another VPN server.");
 							}
 							// This line is shown only when coverage is below 100%.
-							if ((vpn.PercentageServersConnected < 100) && !checked_) {
-								checked_ = true;
+							if ((vpn.PercentageServersConnected < 100) && !defaultServerLineAdded) {
+								defaultServerLineAdded = true;
 								AddMisaLioResultLine(((vpn.CanConnectDefaultServer == true) ? string.Format("The default VPN server (vpn{0}) of your account can be connected.", vpn.AccountDefaultServerId) : string.Format("The default VPN server (vpn{0}) of your account cannot be connected.", vpn.AccountDefaultServerId)));
 							}
 						}
