@@ -6,7 +6,7 @@ namespace ConnectionChecker
 {
 	public class Helpers
 	{
-		public static void ValidationWarning(string text, System.Windows.Forms.Control control)
+		public static void ValidationWarning(string text, Control control)
 		{
 			control.Select();
 			if (control is TextBox)

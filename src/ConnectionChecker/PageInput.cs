@@ -91,7 +91,7 @@ namespace ConnectionChecker
             this.lblProxyServer.Enabled = this.lblProxyExample.Enabled = this.lblProxyUser.Enabled = this.lblProxyPassword.Enabled = this.cbProxy.Checked;
         }
 
-        private void txtProxyTextBox_TextChanged(object sender, System.EventArgs e)
+        private void txtProxyTextBox_TextChanged(object sender, EventArgs e)
         {
             // This only ever checks the box and never unchecks it. A box being cleared does not
             // check it, so unticking can clear all three. The password is not trimmed here, so a
