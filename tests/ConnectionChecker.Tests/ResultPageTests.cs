@@ -8,7 +8,7 @@ using Xunit;
 namespace ConnectionChecker.Tests
 {
 	/// <summary>
-	/// The proxy job and the results page, from real runs against the stand-ins.
+	/// The proxy run and the results page, from real runs against the stand-ins.
 	/// </summary>
 	public class ResultPageTests : IDisposable
 	{

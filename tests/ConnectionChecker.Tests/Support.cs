@@ -24,7 +24,7 @@ namespace ConnectionChecker.Tests
 
 		/// <summary>
 		/// The values that LocalConnection.DetermineLocalConnection finds on Windows, which Mono
-		/// cannot (../shared/PLAN.md). No traffic goes to the local address or the gateway.
+		/// cannot (it has no GetBestInterface). No traffic goes to the local address or the gateway.
 		/// </summary>
 		public static LocalConnection LocalLink(string ip = "10.1.1.10", params string[] dns)
 		{

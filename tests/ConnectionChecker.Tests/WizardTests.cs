@@ -90,7 +90,7 @@ namespace ConnectionChecker.Tests
 			Assert.Equal(3, CurrentPage);
 			WaitForPage(4, TimeSpan.FromSeconds(120));
 			Assert.Equal("Finish", wizard.NextButton.Text);
-			// Mono has no GetBestInterface: the local step fails (../shared/PLAN.md).
+			// Mono has no GetBestInterface: the local step fails.
 			Assert.Equal("No active network connection found.", Find<Label>("lblActiveNic").Text);
 			Assert.Contains("Checking your local network connection...", Support.LogText());
 		}
