@@ -15,7 +15,7 @@ namespace ConnectionChecker.Tests
 			Support.ResetResults();
 		}
 
-		private static void Run(WizardContext context, LocalConnection link)
+		public static void Run(WizardContext context, LocalConnection link)
 		{
 			new InternetConnectivity { report = new ReportProgress(), localConnection = link, context = context }.DoTest();
 		}

@@ -98,7 +98,7 @@ namespace ConnectionChecker.Tests
 		public void WrongProxyPasswordFailsTheWebChecksAndThePageSaysSo()
 		{
 			var context = ProxyContext("wrong");
-			new InternetConnectivity { report = new ReportProgress(), localConnection = Support.LocalLink(), context = context }.DoTest();
+			InternetConnectivityTests.Run(context, Support.LocalLink());
 			Assert.False(Results.CanReachWellKnownSite80);
 			Assert.Equal(WebExceptionStatus.ProtocolError, Results.CanConnectASDevice);
 			Assert.Null(Results.PublicIP);

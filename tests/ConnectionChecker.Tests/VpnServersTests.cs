@@ -89,7 +89,7 @@ namespace ConnectionChecker.Tests
 		public void CancelEndsTheRunningAttemptsAndRemovesTheProxyFile()
 		{
 			var context = new WizardContext();
-			new InternetConnectivity { report = new ReportProgress(), localConnection = Support.LocalLink(), context = context }.DoTest();
+			InternetConnectivityTests.Run(context, Support.LocalLink());
 			// The proxy refuses this password: the TCP attempts retry until they are ended.
 			context.ProxyServer = "127.0.0.1:3128";
 			context.ProxyUser = "proxyuser";
